@@ -1,0 +1,39 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text;
+
+namespace caltevia.Common.Core.Helper
+{
+    public static class RelativePathHelper
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string GetRelativePath(string fromPath, string toPath)
+        {
+            StringBuilder stringBuilder = new StringBuilder();
+            string directoryName = Path.GetDirectoryName(fromPath);
+            // Walks up from fromPath's directory, adding one "..\" per level, until toPath starts
+            // with that directory. For example, from C:\a\b\f.txt to C:\a\c\g.txt, C:\a\b is not a
+            // prefix, so one "..\" is added, and C:\a then yields "..\c\g.txt".
+            while (!toPath.StartsWith(directoryName) && !string.IsNullOrWhiteSpace(directoryName))
+            {
+                directoryName = Directory.GetParent(directoryName).FullName;
+                stringBuilder.Append(".." + (object)Path.DirectorySeparatorChar);
+            }
+            // Skips the separator after the shared directory unless the directory already ends
+            // with one, as a root like "C:\" does.
+            int startIndex = directoryName.Length + ((int)directoryName[directoryName.Length - 1] == (int)Path.DirectorySeparatorChar || (int)directoryName[directoryName.Length - 1] == (int)Path.AltDirectorySeparatorChar ? 0 : 1);
+            stringBuilder.Append(toPath.Substring(startIndex));
+            return stringBuilder.ToString();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool IsRelativePath(string path)
+        {
+            // A path is rooted if it starts with a backslash or has the volume separator at index
+            // 1. Empty or whitespace input is not relative.
+            if (!string.IsNullOrWhiteSpace(path) && !path.StartsWith("\\"))
+                return path.Length <= 1 || path[1] != Path.VolumeSeparatorChar;
+            return false;
+        }
+    }
+}
