@@ -16,6 +16,13 @@ namespace caltevia.Common.Core
         private bool _tryQuitOnDispose;
         private bool _disposed;
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public OfficeAppInstanceWrapper(T instance, bool closeInstance)
+        {
+            _instance = instance;
+            _closeInstance = closeInstance;
+        }
+
         public T Instance
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

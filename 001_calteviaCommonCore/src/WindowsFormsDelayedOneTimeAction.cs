@@ -37,7 +37,7 @@ namespace caltevia.Common.Core
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void timer_Tick(object sender, EventArgs e)
+        private void timer_Tick(object sender, System.EventArgs e)
         {
             // The timer keeps repeating until StopCore runs, so firing only once depends on the
             // base class stopping it.

@@ -40,11 +40,11 @@ namespace caltevia.Common.Core.Helper
             // The application value is formatted into the path with its enum text, giving a key
             // under Software\Microsoft\Office\<application>\ReadingLocale in the classes root.
             string officeApplicationRegKeyPath =
-                string.Format(@"\Software\Microsoft\Office\{0}\ReadingLocale", (object)baseOfficeApplication);
-            RegistryKey applicationSubkey1 = Registry.ClassesRoot.OpenSubKey(officeApplicationRegKeyPath, false);
+                string.Format(@"Software\Microsoft\Office\{0}\ReadingLocale", (object)baseOfficeApplication);
+            Microsoft.Win32.RegistryKey applicationSubkey1 = Registry.ClassesRoot.OpenSubKey(officeApplicationRegKeyPath, false);
             if (applicationSubkey1 == null)
                 throw new OfficeLanguageHelper.RegistryKeyNotFoundException(officeApplicationRegKeyPath);
-            RegistryKey applicationSubkey2 = applicationSubkey1.OpenSubKey("shell", false);
+            Microsoft.Win32.RegistryKey applicationSubkey2 = applicationSubkey1.OpenSubKey("shell", false);
             if (applicationSubkey2 == null)
                 throw new OfficeLanguageHelper.RegistryKeyNotFoundException(
                     Path.Combine(officeApplicationRegKeyPath, "shell"));
@@ -54,7 +54,7 @@ namespace caltevia.Common.Core.Helper
             // The matched digits become the version segment of the per-user LanguageResources key
             // path.
             string subkey = string.Format("Software\\Microsoft\\Office\\{0}\\Common\\LanguageResources", (object)match.Value);
-            RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey, false);
+            Microsoft.Win32.RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey, false);
             if (registryKey == null)
                 throw new OfficeLanguageHelper.RegistryKeyNotFoundException(subkey);
             int result;
@@ -67,6 +67,13 @@ namespace caltevia.Common.Core.Helper
         public partial class RegistryKeyNotFoundException : Exception
         {
             private string m_registryPath;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public RegistryKeyNotFoundException(string registryPath)
+                : base(string.Format("Registry key not found: {0}", registryPath))
+            {
+                this.RegistryPath = registryPath;
+            }
 
             public string RegistryPath
             {

@@ -17,6 +17,26 @@ namespace caltevia.Common.Core.Helper
         /// </summary>
         private bool m_ForceDelayDeletionUntilReboot;
 
+        /// <summary>
+        /// A new empty file in the temp folder, without a folder of its own.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public TemporaryFile()
+        {
+            this.m_Filename = Path.GetTempFileName();
+        }
+
+        /// <summary>
+        /// A new empty file of the given name inside a new folder of its own, removed with it.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public TemporaryFile(string fileName)
+        {
+            this.m_TemporaryDirectory = PathHelper.CreateTempDirectory();
+            this.m_Filename = Path.Combine(this.m_TemporaryDirectory, fileName);
+            File.WriteAllBytes(this.m_Filename, new byte[0]);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] GetBinaryContents()
         {
@@ -117,6 +137,12 @@ namespace caltevia.Common.Core.Helper
         {
             // The result is ignored, so a failed delete in Dispose shows up only in the log.
             this.TryDelete();
+        }
+
+        [Flags]
+        private enum MoveFileFlags : uint
+        {
+            DelayUntilReboot = 4
         }
 
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
