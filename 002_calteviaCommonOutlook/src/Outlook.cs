@@ -84,15 +84,15 @@ namespace caltevia.Common.Outlook
         ///<summary>
         ///The recipient is an event attendee. The response status is meaningful. If the response status is not meaningful, the recipient is not an event attendee.
         ///</summary>
-        ExceptionalResponse = 3,
+        ExceptionalResponse = 4,
         ///<summary>
         ///The recipient is an attendee and the attendee was deleted from the series during an entry action.
         ///</summary>
-        ExceptionalDeleted = 4,
+        ExceptionalDeleted = 8,
         ///<summary>
         ///The recipient is an original attendee of the event.
         ///</summary>
-        OriginalAttendee = 5
+        OriginalAttendee = 16
     }
 
     #endregion

@@ -1,5 +1,4 @@
 using System;
-using Outlook = Microsoft.Office.Interop.Outlook;
 using System.Net.Mail;
 using caltevia.Common.Outlook.Helper;
 using caltevia.Common.Core.Logging;
@@ -8,6 +7,8 @@ using caltevia.Common.Core;
 
 namespace caltevia.Common.Outlook.Extensions
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     public static class AddressEntryExtensions
     {
         static readonly LogProviderLogger _logger = new LogProviderLogger("AddressEntryExtensions");

@@ -4,10 +4,11 @@ using caltevia.Common.Core;
 using caltevia.Common.Core.Helper;
 using msoLanguageID = Microsoft.Office.Core.MsoLanguageID;
 using msoAppLanguageID = Microsoft.Office.Core.MsoAppLanguageID;
-using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace caltevia.Common.Outlook.Extensions
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     public static class ApplicationExtensions
     {
         public static OfficeVersion GetOfficeVersion(this Outlook._Application application)

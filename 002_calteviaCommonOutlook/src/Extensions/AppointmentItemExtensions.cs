@@ -1,9 +1,10 @@
 using System;
-using Outlook = Microsoft.Office.Interop.Outlook;
 using caltevia.Common.Core;
 
 namespace caltevia.Common.Outlook.Extensions
 {
+	using Outlook = Microsoft.Office.Interop.Outlook;
+
 	public static class AppointmentItemExtensions
 	{
         public const string PR_SENT_REPRESENTING_ENTRYID = "http://schemas.microsoft.com/mapi/proptag/0x00410102";

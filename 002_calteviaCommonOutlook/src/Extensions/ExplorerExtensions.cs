@@ -2,10 +2,11 @@ using System;
 using System.Runtime.InteropServices;
 using caltevia.Common.Core;
 using caltevia.Common.Outlook.Internal;
-using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace caltevia.Common.Outlook.Extensions
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     public static class ExplorerExtensions
     {
         /// <summary>

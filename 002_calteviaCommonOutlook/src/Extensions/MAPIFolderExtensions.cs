@@ -1,13 +1,13 @@
-using Outlook = Microsoft.Office.Interop.Outlook;
 using System.Net.Mail;
 using caltevia.Common.MAPI;
 using caltevia.Common.Core;
 using caltevia.Common.Core.Logging;
 using caltevia.Common.Outlook.Helper;
-using caltevia.Common.MAPI.Helper;
 
 namespace caltevia.Common.Outlook.Extensions
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     public static class MAPIFolderExtensions
     {
         public static MailAddress GetOwnerSmtpAddress(this Outlook.MAPIFolder folder)

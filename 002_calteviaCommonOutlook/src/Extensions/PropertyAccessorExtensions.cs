@@ -1,8 +1,9 @@
 using System;
-using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace caltevia.Common.Outlook.Extensions
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     public static class PropertyAccessorExtensions
     {
         /// <summary>

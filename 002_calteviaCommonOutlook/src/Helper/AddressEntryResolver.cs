@@ -1,13 +1,14 @@
 using System;
 using System.Linq;
 using caltevia.Common.Core.Logging;
-using Outlook = Microsoft.Office.Interop.Outlook;
 using System.Net.Mail;
 using caltevia.Common.Core;
 using caltevia.Common.Outlook.Extensions;
 
 namespace caltevia.Common.Outlook.Helper
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     /// <summary>
     /// Resolves Outlook address entries and mail senders to SMTP addresses. The public methods
     /// return null when no value containing "@" is found.

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using Outlook = Microsoft.Office.Interop.Outlook;
 using System.Net.Mail;
 using caltevia.Common.Core.Logging;
 using caltevia.Common.Core;
@@ -9,6 +8,8 @@ using caltevia.Common.Outlook.Extensions;
 
 namespace caltevia.Common.Outlook.Helper
 {
+	using Outlook = Microsoft.Office.Interop.Outlook;
+
 	/// <summary>
 	/// Finds the SMTP address of the mailbox that owns a folder, based on the provider identifier
 	/// of its store. Null input, unknown providers and every exception all give null.

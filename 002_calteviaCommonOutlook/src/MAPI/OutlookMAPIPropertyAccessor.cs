@@ -1,9 +1,10 @@
 using System;
-using Outlook = Microsoft.Office.Interop.Outlook;
 using caltevia.Common.MAPI;
 
 namespace caltevia.Common.Outlook.MAPI
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     /// <summary>
     /// Wraps an Outlook PropertyAccessor as an IMAPIPropertyAccessor. Each call passes the
     /// description's Namespace string as the schema name.

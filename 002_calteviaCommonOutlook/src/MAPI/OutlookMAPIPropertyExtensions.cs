@@ -1,9 +1,10 @@
-using Outlook = Microsoft.Office.Interop.Outlook;
 using caltevia.Common.Core.Logging;
 using caltevia.Common.MAPI;
 
 namespace caltevia.Common.Outlook.MAPI
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     /// <summary>
     /// Each method wraps item.PropertyAccessor and disposes the wrapper before returning. The
     /// accessor is therefore released on every call, even when the read or write throws.
