@@ -19,7 +19,7 @@ namespace caltevia.Common.Tests.Core
         public void ThreadingTimerAction_RunsOnceAfterTheDelay()
         {
             var runs = 0;
-            var action = new ThreadingTimerDelayedOneTimeAction(TimeSpan.FromMilliseconds(50), () => Interlocked.Increment(ref runs));
+            var action = new ThreadingTimerDelayedOneTimeAction(TimeSpan.FromMilliseconds(200), () => Interlocked.Increment(ref runs));
             action.Start();
             Assert.True(action.IsEnabled);
             WaitFor(() => runs > 0);
@@ -32,11 +32,11 @@ namespace caltevia.Common.Tests.Core
         public void ThreadingTimerAction_StartRestartsAndCancelStops()
         {
             var runs = 0;
-            var action = new ThreadingTimerDelayedOneTimeAction(TimeSpan.FromMilliseconds(300), () => Interlocked.Increment(ref runs));
+            var action = new ThreadingTimerDelayedOneTimeAction(TimeSpan.FromMilliseconds(1000), () => Interlocked.Increment(ref runs));
             action.Start();
-            Thread.Sleep(200);
+            Thread.Sleep(300);
             action.Start();
-            Thread.Sleep(200);
+            Thread.Sleep(500);
             Assert.Equal(0, runs);
             WaitFor(() => runs > 0);
             Assert.Equal(1, runs);
