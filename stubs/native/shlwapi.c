@@ -1,12 +1,21 @@
 /* Stand-in for the Windows shlwapi.dll: StrCmpLogicalW only, built as libshlwapi.so.
  * Natural compare of two NUL-terminated UTF-16 strings: runs of digits compare by numeric
- * value, letters without case, and a null string sorts before any other. */
+ * value, every letter without case (folded in the C.UTF-8 locale), other characters by code
+ * unit, and a null string sorts before any other. */
 #include <stdint.h>
 #include <stddef.h>
+#include <locale.h>
+#include <wctype.h>
 
 static int is_digit(uint16_t c) { return c >= '0' && c <= '9'; }
 
-static uint16_t fold(uint16_t c) { return (c >= 'A' && c <= 'Z') ? (uint16_t)(c + 32) : c; }
+static uint16_t fold(uint16_t c)
+{
+    static locale_t utf8;
+    if (!utf8)
+        utf8 = newlocale(LC_CTYPE_MASK, "C.UTF-8", (locale_t)0);
+    return (uint16_t)towlower_l(c, utf8);
+}
 
 int StrCmpLogicalW(const uint16_t *x, const uint16_t *y)
 {

@@ -41,6 +41,7 @@ namespace caltevia.Common.Tests.Core
             var names = new List<string> { "file10.txt", "File2.txt", "file1.txt", "file02b.txt" };
             names.Sort(new NaturalStringComparer());
             Assert.Equal(new[] { "file1.txt", "File2.txt", "file02b.txt", "file10.txt" }, names);
+            Assert.Equal(0, new NaturalStringComparer().Compare("ÄRGER", "ärger"));
 
             var files = new[] { "b10", "b9", "a" }.Select(n => new FileInfo(n)).ToList();
             files.Sort(new NaturalFileInfoNameComparer());
@@ -69,6 +70,7 @@ namespace caltevia.Common.Tests.Core
         {
             Assert.Equal("../c/g.txt", RelativePathHelper.GetRelativePath("/a/b/f.txt", "/a/c/g.txt"));
             Assert.Equal("g.txt", RelativePathHelper.GetRelativePath("/a/b/f.txt", "/a/b/g.txt"));
+            Assert.Equal("../inbox/new.eml", RelativePathHelper.GetRelativePath("/srv/mail/in/today.eml", "/srv/mail/inbox/new.eml"));
             Assert.True(RelativePathHelper.IsRelativePath("docs\\a.txt"));
             Assert.False(RelativePathHelper.IsRelativePath("\\\\server\\a.txt"));
             Assert.False(RelativePathHelper.IsRelativePath(" "));

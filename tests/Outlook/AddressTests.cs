@@ -71,7 +71,8 @@ namespace caltevia.Common.Tests.Outlook
                          (0x0003, AddressEntryObjectType.DynamicDistributionList), (0x0700, AddressEntryObjectType.RoomResource),
                          (0x0007, AddressEntryObjectType.RoomResource), (0x0800, AddressEntryObjectType.Equipment),
                          (0x0008, AddressEntryObjectType.Equipment), (0x0900, AddressEntryObjectType.SecurityDistributionList),
-                         (0x0009, AddressEntryObjectType.SecurityDistributionList), (0x0605, AddressEntryObjectType.Unknown) })
+                         (0x0009, AddressEntryObjectType.SecurityDistributionList), (0x0605, AddressEntryObjectType.Unknown),
+                         (unchecked((int)0x80000706), AddressEntryObjectType.RoomResource) })
             {
                 var entry = new AddressEntry();
                 entry.PropertyAccessor.SetProperty(Tag + "39050003", bits);

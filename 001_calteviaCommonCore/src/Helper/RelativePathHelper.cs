@@ -11,10 +11,13 @@ namespace caltevia.Common.Core.Helper
         {
             StringBuilder stringBuilder = new StringBuilder();
             string directoryName = Path.GetDirectoryName(fromPath);
-            // Walks up from fromPath's directory, adding one "..\" per level, until toPath starts
-            // with that directory. For example, from C:\a\b\f.txt to C:\a\c\g.txt, C:\a\b is not a
-            // prefix, so one "..\" is added, and C:\a then yields "..\c\g.txt".
-            while (!toPath.StartsWith(directoryName) && !string.IsNullOrWhiteSpace(directoryName))
+            char[] separators = { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
+            // Walks up from fromPath's directory, adding one "..\" per level, until that directory
+            // holds toPath: toPath starts with its text and goes on with a separator, or the
+            // directory already ends with one (a root). For example, from C:\a\b\f.txt to
+            // C:\a\bc\g.txt, C:\a\b does not hold it, so one "..\" is added, and C:\a then yields
+            // "..\bc\g.txt".
+            while (!(toPath.StartsWith(directoryName) && (directoryName.TrimEnd(separators).Length < directoryName.Length || toPath.IndexOfAny(separators, directoryName.Length) == directoryName.Length)) && !string.IsNullOrWhiteSpace(directoryName))
             {
                 directoryName = Directory.GetParent(directoryName).FullName;
                 stringBuilder.Append(".." + (object)Path.DirectorySeparatorChar);

@@ -65,15 +65,19 @@ namespace caltevia.Common.Outlook.Extensions
             {
                 try
                 {
-                    ulong pidTagAddressBookObjectTypeBits = 0UL;
+                    int pidTagAddressBookObjectTypeValue = 0;
                     Outlook.PropertyAccessor propertyAccessor = addressEntry.PropertyAccessor;
                     helper.Add(propertyAccessor);
 
-                    // A missing property, or one that cannot be converted to ulong, gives Unknown.
-                    if (!propertyAccessor.TryGetProperty<ulong>("http://schemas.microsoft.com/mapi/proptag/0x39050003", out pidTagAddressBookObjectTypeBits))
+                    // A missing property, or one that cannot be converted to int, gives Unknown.
+                    if (!propertyAccessor.TryGetProperty<int>("http://schemas.microsoft.com/mapi/proptag/0x39050003", out pidTagAddressBookObjectTypeValue))
                     {
                         return AddressEntryObjectType.Unknown;
                     }
+
+                    // The PT_LONG is signed; its 32 bits are taken as they are, so a value with
+                    // 0x80000000 set (the remote byte is valid) keeps both bytes.
+                    ulong pidTagAddressBookObjectTypeBits = unchecked((uint)pidTagAddressBookObjectTypeValue);
 
                     ulong pidTagAddressBookObjectTypeBitsMapiDisplayTypeExource = pidTagAddressBookObjectTypeBits & MapiDisplayTypeExDtMaskLocal;
                     ulong pidTagAddressBookObjectTypeBitsMapiDisplayTypeExSource = (pidTagAddressBookObjectTypeBits & MapiDisplayTypeExDtMaskRemote) >> 8;

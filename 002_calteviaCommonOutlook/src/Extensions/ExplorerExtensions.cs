@@ -39,7 +39,7 @@ namespace caltevia.Common.Outlook.Extensions
             {
                 // Releases the interface pointer from QueryInterface whether GetWindow succeeded
                 // or threw.
-                COMHelper.ReleaseComObject(ptr2);
+                Marshal.Release(ptr2);
             }
 
             return handle;
