@@ -52,15 +52,16 @@ namespace caltevia.Common.Core
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnDelayElapsed(object sender, System.EventArgs e)
         {
-            // Stopped before the action runs so it fires at most once per Start.
+            // Stopped and cleared before the action runs so it fires at most once per Start, and
+            // an action that calls Start again keeps the new action.
             _timer.Stop();
-
-            if (_actionAfter != null)
-            {
-                _actionAfter();
-            }
-
+            Action actionAfter = _actionAfter;
             _actionAfter = null;
+
+            if (actionAfter != null)
+            {
+                actionAfter();
+            }
         }
     }
 }

@@ -188,9 +188,8 @@ namespace caltevia.Common.Core
             {
                 using (var subkey = openReadOnlyKey())
                 {
-                    // The name comparison is ordinal and case-sensitive, although registry value
-                    // names are not case-sensitive.
-                    return subkey.GetValueNames().Contains(name);
+                    // Registry value names are not case-sensitive, so neither is the comparison.
+                    return subkey.GetValueNames().Contains(name, StringComparer.OrdinalIgnoreCase);
                 }
             }
             catch

@@ -28,7 +28,9 @@ namespace caltevia.Common.Outlook
                 {
                     try
                     {
-                        InternalRecipients.Insert(0, RecipientInfo.CreateFromOrganizerAddressEntry(appointmentItem.GetOrganizer(), resolveSmtpAddresses));
+                        var organizerAE = appointmentItem.GetOrganizer();
+                        helper.Add(organizerAE);
+                        InternalRecipients.Insert(0, RecipientInfo.CreateFromOrganizerAddressEntry(organizerAE, resolveSmtpAddresses));
                         return;
                     }
                     catch (System.Exception)

@@ -71,6 +71,7 @@ namespace caltevia.Common.Tests.Core
             Assert.Equal("../c/g.txt", RelativePathHelper.GetRelativePath("/a/b/f.txt", "/a/c/g.txt"));
             Assert.Equal("g.txt", RelativePathHelper.GetRelativePath("/a/b/f.txt", "/a/b/g.txt"));
             Assert.Equal("../inbox/new.eml", RelativePathHelper.GetRelativePath("/srv/mail/in/today.eml", "/srv/mail/inbox/new.eml"));
+            Assert.Equal(@"D:\mail\new.eml", RelativePathHelper.GetRelativePath("/srv/mail/in/today.eml", @"D:\mail\new.eml"));
             Assert.True(RelativePathHelper.IsRelativePath("docs\\a.txt"));
             Assert.False(RelativePathHelper.IsRelativePath("\\\\server\\a.txt"));
             Assert.False(RelativePathHelper.IsRelativePath(" "));

@@ -52,7 +52,7 @@ namespace caltevia.Common.Tests.Core
         public void OfficeLanguage_ReadsTheUICultureFromTheRegistry()
         {
             const string locale = @"Software\Microsoft\Office\Outlook\ReadingLocale";
-            const string resources = @"Software\Microsoft\Office\16\Common\LanguageResources";
+            const string resources = @"Software\Microsoft\Office\16.0\Common\LanguageResources";
             WithKey(Registry.ClassesRoot, locale + @"\shell", k => k.SetValue("", "open /Lcid=16"), () =>
             WithKey(Registry.CurrentUser, resources, k => k.SetValue("UILanguage", 1031), () =>
             {

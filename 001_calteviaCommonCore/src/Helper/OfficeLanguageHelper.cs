@@ -41,20 +41,20 @@ namespace caltevia.Common.Core.Helper
             // under Software\Microsoft\Office\<application>\ReadingLocale in the classes root.
             string officeApplicationRegKeyPath =
                 string.Format(@"Software\Microsoft\Office\{0}\ReadingLocale", (object)baseOfficeApplication);
-            Microsoft.Win32.RegistryKey applicationSubkey1 = Registry.ClassesRoot.OpenSubKey(officeApplicationRegKeyPath, false);
+            using Microsoft.Win32.RegistryKey applicationSubkey1 = Registry.ClassesRoot.OpenSubKey(officeApplicationRegKeyPath, false);
             if (applicationSubkey1 == null)
                 throw new OfficeLanguageHelper.RegistryKeyNotFoundException(officeApplicationRegKeyPath);
-            Microsoft.Win32.RegistryKey applicationSubkey2 = applicationSubkey1.OpenSubKey("shell", false);
+            using Microsoft.Win32.RegistryKey applicationSubkey2 = applicationSubkey1.OpenSubKey("shell", false);
             if (applicationSubkey2 == null)
                 throw new OfficeLanguageHelper.RegistryKeyNotFoundException(
                     Path.Combine(officeApplicationRegKeyPath, "shell"));
             // The lookbehind keeps only the one to four digits that follow "Lcid=" in the shell
             // key's default value, without the "Lcid=" prefix itself.
             Match match = Regex.Match(applicationSubkey2.GetValue(string.Empty).ToString(), "(?<=Lcid=)[0-9]{1,4}");
-            // The matched digits become the version segment of the per-user LanguageResources key
-            // path.
-            string subkey = string.Format("Software\\Microsoft\\Office\\{0}\\Common\\LanguageResources", (object)match.Value);
-            Microsoft.Win32.RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey, false);
+            // The matched digits become the major part of the version segment ("16" gives "16.0")
+            // of the per-user LanguageResources key path.
+            string subkey = string.Format("Software\\Microsoft\\Office\\{0}.0\\Common\\LanguageResources", (object)match.Value);
+            using Microsoft.Win32.RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey, false);
             if (registryKey == null)
                 throw new OfficeLanguageHelper.RegistryKeyNotFoundException(subkey);
             int result;

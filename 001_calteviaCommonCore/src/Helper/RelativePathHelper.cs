@@ -16,10 +16,14 @@ namespace caltevia.Common.Core.Helper
             // holds toPath: toPath starts with its text and goes on with a separator, or the
             // directory already ends with one (a root). For example, from C:\a\b\f.txt to
             // C:\a\bc\g.txt, C:\a\b does not hold it, so one "..\" is added, and C:\a then yields
-            // "..\bc\g.txt".
+            // "..\bc\g.txt". A root has no parent: then no directory holds toPath (it is on
+            // another drive), and toPath is returned as it is.
             while (!(toPath.StartsWith(directoryName) && (directoryName.TrimEnd(separators).Length < directoryName.Length || toPath.IndexOfAny(separators, directoryName.Length) == directoryName.Length)) && !string.IsNullOrWhiteSpace(directoryName))
             {
-                directoryName = Directory.GetParent(directoryName).FullName;
+                DirectoryInfo parent = Directory.GetParent(directoryName);
+                if (parent == null)
+                    return toPath;
+                directoryName = parent.FullName;
                 stringBuilder.Append(".." + (object)Path.DirectorySeparatorChar);
             }
             // Skips the separator after the shared directory unless the directory already ends

@@ -20,6 +20,8 @@ namespace caltevia.Common.Outlook.Extensions
             IntPtr unknown = Marshal.GetIUnknownForObject(inspector);
             IntPtr ptr2;
             Marshal.QueryInterface(unknown, ref oleWindowGuid, out ptr2);
+            // Releases the reference GetIUnknownForObject took; ptr2 holds its own.
+            Marshal.Release(unknown);
             IOleWindow window = (IOleWindow)Marshal.GetTypedObjectForIUnknown(ptr2, typeof(IOleWindow));
             if (window == null)
             {
